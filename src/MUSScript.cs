@@ -13,7 +13,7 @@ using System.Globalization;
 public class MUSScript : MonoBehaviour, IPhotonPeerListener
 {
 	//IF YOU EVER WANT DIFFERENT SERVERS, CHANGE THIS!
-	public const string pServer = "203.0.113.10:5055"; // or use IP of your server, eg. "127.0.0.1:9090";
+	public static string pServer = "203.0.113.10:5055"; // or use IP of your server, eg. "127.0.0.1:9090";
 
 	public const string LobbyForGame = "flylikeabird_lobby"; // use whatever you like. would be a good idea to use some string from the game, to make the app id more uniquie.
 
@@ -635,7 +635,7 @@ public class MUSScript : MonoBehaviour, IPhotonPeerListener
 		switch (statusCode)
 		{
 			case StatusCode.Connect:
-				Debug.Log ("connected successfully to 203.0.113.10:5055");
+				Debug.Log ("connected successfully to " + pServer);
 				Peer.OpJoin( LobbyForGame);
 				STATE_CURRENT = "joininglobby";
 			break;
