@@ -251,6 +251,9 @@ void OnGUI()
                         Screen.SetResolution(1440, 900, true);
                         GameScript.gState = "Options";
                         break;
+                    case "Back":
+                        GameScript.gState = "Options";
+                        break;
                 }
             } break;
         case "Quality":
