@@ -57,6 +57,11 @@ public class goodyScript : MonoBehaviour
 	{
 		gThis = this;
 		gPos = transform.position;
+		// Others learn of this bird before the food and twig ask where they are.
+		if(GameScript.gMultiPlayer)
+		{
+			PrepareSubmit();
+		}
 	}
 
 	void Start()

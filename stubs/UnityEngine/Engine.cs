@@ -93,7 +93,7 @@ namespace UnityEngine
 		static void Fail(Exception e)
 		{
 			Errors.Add(e.ToString());
-			Report("exception: " + e.GetType().Name + ": " + e.Message);
+			Report("exception: " + e.GetType().Name + ": " + e.Message + " " + (e.StackTrace ?? string.Empty).Split('\n')[0].Trim());
 		}
 
 		static List<MonoBehaviour> Live()
