@@ -163,6 +163,10 @@ public class goodyScript : MonoBehaviour
 		RaycastHit lDown = GameScript.MyRaycast(gPos + new Vector3(0, 1, 0), new Vector3(0, -1, 0));
 		pLow = lDown.collider != null ? lDown.point.y : -2000f;
 		pOnGround = gPos.y <= pLow + 0.05f;
+		if(pOnGround)
+		{
+			gPos.y = pLow;
+		}
 
 		bool lUp = Input.GetKey(KeyCode.UpArrow);
 		pClimbing = Input.GetKey(KeyCode.DownArrow);
@@ -190,7 +194,7 @@ public class goodyScript : MonoBehaviour
 		pMoving = lMove.magnitude > 0;
 
 		RaycastHit lHit;
-		if(pMoving && Physics.Raycast(gPos, lMove, out lHit, lMove.magnitude))
+		if(pMoving && Physics.Raycast(gPos, lMove, out lHit, lMove.magnitude + 0.01f))
 		{
 			// The move stops where it meets something; hitting it too fast hurts.
 			float lSpeed = -Vector3.Dot(lMove, lHit.normal) / nFrame;

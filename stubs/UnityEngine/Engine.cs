@@ -53,7 +53,6 @@ namespace UnityEngine
 		{
 			gObjects.Clear(); gDoomed.Clear(); gRoutines.Clear(); gLoaded.Clear(); gEvents.Clear();
 			gHeld.Clear(); gWasHeld.Clear(); Drawn.Clear(); Errors.Clear(); gNextLevel = null;
-			Time.time = 0; Time.deltaTime = 0;
 		}
 
 		public static void LoadLevel(string nName) { gNextLevel = nName; }
