@@ -35,7 +35,8 @@ namespace UnityEngine
 		public static void DrawTexture(Rect nRect, Texture nTex, ScaleMode nMode, bool nAlpha)
 		{
 			if (nTex == null) return;
-			Draw("<" + nTex.name + (Engine.gAngle != 0 ? " turned " + Math.Round(((Engine.gAngle % 360) + 360) % 360) + " deg" : string.Empty) + ">");
+			string lTint = color.r == 1 && color.g == 1 && color.b == 1 ? string.Empty : " tinted " + color.r.ToString("0.0") + "," + color.g.ToString("0.0") + "," + color.b.ToString("0.0");
+			Draw("<" + nTex.name + (Engine.gAngle != 0 ? " turned " + Math.Round(((Engine.gAngle % 360) + 360) % 360) + " deg" : string.Empty) + lTint + ">");
 		}
 
 		public static void Label(Rect nRect, string nText) { foreach (string l in nText.Split('\n')) if (l.Trim() != string.Empty) Draw(l.Trim()); }
