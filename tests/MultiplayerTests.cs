@@ -17,7 +17,15 @@ class Other : IPhotonPeerListener
 	public void OnOperationResponse(OperationResponse r) { Answers.Add(r.OperationCode); }
 	public void OnStatusChanged(StatusCode s) { if (s == StatusCode.Connect) Peer.OpJoin(MUSScript.LobbyForGame); }
 	public void OnEvent(EventData e) { Events.Add(e); }
-	public Other(int nPort) { Peer = new LiteLobbyPeer(this); Peer.Connect("127.0.0.1:" + nPort, "LiteLobby"); }
+	public Other(Play p, int nPort, string nRoom)
+	{
+		MUSScript.pServer = "127.0.0.1:" + nPort;
+		Peer = new LiteLobbyPeer(this);
+		Peer.Connect(MUSScript.pServer, "LiteLobby");
+		Service(p, 20);
+		Peer.OpJoinFromLobby(nRoom, MUSScript.LobbyForGame, null, true);
+		Service(p, 20);
+	}
 	public void Service(Play p, int nFrames) { for (int i = 0; i < nFrames; i++) { p.Frames(1); Thread.Sleep(10); Peer.Service(); } }
 }
 
@@ -36,11 +44,7 @@ public class MultiplayerTests
 		{
 			using (Play p = new Play())
 			{
-				MUSScript.pServer = "127.0.0.1:" + lServer.Port;
-				Other lOther = new Other(lServer.Port);
-				lOther.Service(p, 20);
-				lOther.Peer.OpJoinFromLobby("cityscape1", MUSScript.LobbyForGame, null, true);
-				lOther.Service(p, 20);
+				Other lOther = new Other(p, lServer.Port, "cityscape1");
 
 				p.Click("Multi-player", "Crow");
 				p.Type("Me, 2!");
@@ -120,10 +124,7 @@ public class MultiplayerTests
 		{
 			using (Play p = new Play())
 			{
-				MUSScript.pServer = "127.0.0.1:" + lServer.Port;
-				Other lOther = new Other(lServer.Port);
-				lOther.Service(p, 20);
-				lOther.Peer.OpJoinFromLobby("hillscape1", MUSScript.LobbyForGame, null, true);
+				Other lOther = new Other(p, lServer.Port, "hillscape1");
 				p.Click("Multi-player", "Robin");
 				p.Type("Bo");
 				p.Click("Log in");

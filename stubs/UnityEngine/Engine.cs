@@ -150,7 +150,7 @@ namespace UnityEngine
 		public static float time;
 	}
 
-	public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow }
+	public enum KeyCode { None, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow }
 
 	public static class Input
 	{

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public Vector2(float nX, float nY) { x = nX; y = nY; }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public override string ToString() { return "(" + x + ", " + y + ")"; }
 	}
 
 	public struct Vector3
@@ -121,7 +120,6 @@ namespace UnityEngine
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static float Clamp(float f, float nMin, float nMax) { return Math.Clamp(f, nMin, nMax); }
 	}
 
 	public struct Rect

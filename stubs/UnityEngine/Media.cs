@@ -7,7 +7,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	[Flags]
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None = 0, Sides = 1, Below = 4 }
 
 	public struct RaycastHit
 	{

@@ -126,7 +126,7 @@ namespace UnityEngine
 			if (!asset) Engine.gObjects.Add(this);
 		}
 
-		public IEnumerable<GameObject> Tree()
+		internal IEnumerable<GameObject> Tree()
 		{
 			yield return this;
 			foreach (Transform lChild in transform.children.ToList())
@@ -167,7 +167,6 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public Renderer renderer { get { return gameObject.GetComponent<Renderer>(); } }
 		public Component GetComponent(string nType) { return gameObject.GetComponent(nType); }
-		public Component GetComponent(Type nType) { return gameObject.GetComponent(nType); }
 	}
 
 	public class Behaviour : Component
@@ -223,7 +222,6 @@ namespace UnityEngine
 		{
 			rotation = nSpace == Space.Self ? rotation * Quaternion.Euler(nEuler) : Quaternion.Euler(nEuler) * rotation;
 		}
-		public void Rotate(Vector3 nEuler) { Rotate(nEuler, Space.Self); }
 		public void Rotate(float nX, float nY, float nZ) { Rotate(new Vector3(nX, nY, nZ), Space.Self); }
 
 		public void LookAt(Vector3 nTarget, Vector3 nUp)

@@ -9,8 +9,6 @@ namespace UnityEngine
 {
 	public static class WebSite
 	{
-		public static List<string> Scores = new List<string>();
-
 		internal static string Answer(string nUrl, Dictionary<string, string> nForm)
 		{
 			Uri lUri = new Uri(nUrl);
@@ -26,7 +24,6 @@ namespace UnityEngine
 			if (lUri.AbsolutePath == "/scoreboard.php" && lQuery.ContainsKey("game") && lQuery.ContainsKey("nickname") && lQuery.ContainsKey("score"))
 			{
 				string lEntry = lQuery["game"] + " " + lQuery["nickname"] + " " + lQuery["score"];
-				Scores.Add(lEntry);
 				Engine.Report("web site: score recorded: " + lEntry);
 				return "ok";
 			}
