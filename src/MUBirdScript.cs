@@ -230,6 +230,10 @@ public class MUBirdScript : MonoBehaviour {
 		{
 			FoodVegScript.gID = GameScript.gID;
 		}
+		if(FoodMeatScript.IsMine(pID))
+		{
+			FoodMeatScript.gID = GameScript.gID;
+		}
 		Hide ();	
 		Destroy(base.gameObject);
 	}

@@ -53,6 +53,13 @@ public class MultiplayerTests
 				lOther.Service(p, 30);
 				Assert.Contains("log: connected successfully to 127.0.0.1:" + lServer.Port, p.Host);
 				Assert.Contains("[cityscape1...1/20]", p.Screen);
+				Other lThird = new Other(p, lServer.Port, "islands1");
+				Assert.Contains("[islands1...1/20]", p.Screen);
+				MUSScript.gMUS.RoomsToLists(new Hashtable { { "hillscape1", 20 } });
+				p.Click("DownBut");
+				Assert.Contains("[hillscape1...FULL] (locked)", p.Screen);
+				Assert.DoesNotContain("[cityscape1", p.Screen);
+				p.Click("UpBut");
 				p.Click("cityscape1...1/20");
 				lOther.Service(p, 30);
 				Assert.Contains("level: cityscape", p.Host);

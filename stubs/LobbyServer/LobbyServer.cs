@@ -89,7 +89,7 @@ public class LobbyServer
 					nClient.Room = (string)nParams[255];
 					Send(nClient, 1, 255, new Dictionary<byte, object> { { 254, nClient.Actor } });
 					foreach (Client c in Others(nClient)) Send(c, 2, 255, new Dictionary<byte, object> { { 254, nClient.Actor } });
-					Counts(nClient.Lobby, 251);
+					Counts(nClient.Lobby, null);
 				}
 				else
 				{
@@ -123,11 +123,13 @@ public class LobbyServer
 		return lCounts;
 	}
 
-	void Counts(string nLobby, byte nCode)
+	// Tells those in the lobby the rooms' player counts; a room just left empty counts 0.
+	void Counts(string nLobby, string nLeft)
 	{
 		Hashtable lCounts = RoomCounts(nLobby);
+		if (nLeft != null && !lCounts.ContainsKey(nLeft)) lCounts[nLeft] = 0;
 		foreach (Client c in pClients.Where(c => c.Lobby == nLobby && c.Room == null).ToList())
-			Send(c, 2, nCode, new Dictionary<byte, object> { { 245, new Hashtable(lCounts) } });
+			Send(c, 2, 251, new Dictionary<byte, object> { { 245, lCounts } });
 	}
 
 	void Leave(Client nClient)
@@ -136,10 +138,7 @@ public class LobbyServer
 		foreach (Client c in Others(nClient)) Send(c, 2, 254, new Dictionary<byte, object> { { 254, nClient.Actor } });
 		string lLeft = nClient.Room;
 		nClient.Room = null;
-		Hashtable lCounts = RoomCounts(nClient.Lobby);
-		if (!lCounts.ContainsKey(lLeft)) lCounts[lLeft] = 0;
-		foreach (Client c in pClients.Where(c => c.Lobby == nClient.Lobby && c.Room == null && c != nClient).ToList())
-			Send(c, 2, 251, new Dictionary<byte, object> { { 245, lCounts } });
+		Counts(nClient.Lobby, lLeft);
 	}
 
 	void Send(Client nClient, byte nKind, byte nCode, Dictionary<byte, object> nParams)
