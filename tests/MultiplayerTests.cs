@@ -77,7 +77,11 @@ public class MultiplayerTests
 
 				goodyScript.gPos = new Vector3(0, 6, 0);
 				p.Press(KeyCode.Space);
+				p.Press(KeyCode.Tab);
+				p.Type("hey");
+				p.Press(KeyCode.Return);
 				lOther.Service(p, 20);
+				Assert.Contains(lOther.Events, e => e.Code == 17 && (string)((Hashtable)e[245])["talk"] == "me2: hey");
 				EventData lWhere = lOther.Events.FindLast(e => e.Code == 19);
 				Assert.Equal("me2", ((Hashtable)lWhere[245])["name"]);
 				Assert.Equal(2, (int)lWhere[254]);
