@@ -87,12 +87,19 @@ public static class Program
 				Run(Frames(lHold[1]));
 				Engine.Release(Key(lHold[0]));
 				break;
+			case "touch":
+				string[] lTouch = lRest.Split(' ');
+				Engine.Touch(float.Parse(lTouch[0]), float.Parse(lTouch[1]));
+				Run(Frames(lTouch[2]));
+				Engine.Lift();
+				Run(1);
+				break;
 			case "wait": Run(Frames(lRest)); break;
 			case "screen": Show(); break;
 			case "look": Look(); break;
 			case "quit": return false;
 			case "": break;
-			default: Console.WriteLine("commands: click TEXT, type TEXT, press KEY, hold KEY SECONDS, wait SECONDS, screen, look, quit"); break;
+			default: Console.WriteLine("commands: click TEXT, type TEXT, press KEY, hold KEY SECONDS, touch X Y SECONDS, wait SECONDS, screen, look, quit"); break;
 		}
 		return true;
 	}

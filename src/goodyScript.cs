@@ -19,6 +19,10 @@ public class goodyScript : MonoBehaviour
 	public static bool gWithChick;
 
 	public AudioClip gOuchSound;
+	// On Android: the dial drawn at the bottom-right corner, its size and the dead zone round its centre.
+	public Texture pDial;
+	public float pDialSize = 200f;
+	public float pDialDead = 20f;
 
 	public float pTurnSpeed = 90f;
 	public float pFlySpeed = 8f;
@@ -110,8 +114,7 @@ public class goodyScript : MonoBehaviour
 		}
 		if(Input.GetKeyDown(KeyCode.Tab))
 		{
-			pChatting = !pChatting;
-			pChatText = string.Empty;
+			ToggleChat();
 		}
 
 		Steer(lFrame);
@@ -123,7 +126,8 @@ public class goodyScript : MonoBehaviour
 				Talk();
 			}
 		}
-		else if(Input.GetKeyDown(KeyCode.Space))
+		else if(Input.GetKeyDown(KeyCode.Space) ||
+			(FrontMenuScript.gAndroid && Input.GetMouseButtonDown(0) && Input.mousePosition.x < Screen.width / 2))
 		{
 			gFiring = true;
 			Fire();
@@ -145,17 +149,59 @@ public class goodyScript : MonoBehaviour
 		}
 	}
 
+	void ToggleChat()
+	{
+		pChatting = !pChatting;
+		pChatText = string.Empty;
+	}
+
+	Rect DialRect()
+	{
+		return new Rect(Screen.width - pDialSize - 10, Screen.height - pDialSize - 10, pDialSize, pDialSize);
+	}
+
+	/// <summary>
+	/// The arrow key held, or on Android a touch held on the dial on that key's side of its
+	/// centre: left and right turn, below the centre pulls back, above it pushes forward.
+	/// </summary>
+	bool Held(KeyCode nKey)
+	{
+		if(Input.GetKey(nKey))
+		{
+			return true;
+		}
+		if(!FrontMenuScript.gAndroid || !Input.GetMouseButton(0))
+		{
+			return false;
+		}
+		Rect lDial = DialRect();
+		// The touch counts up from the bottom of the screen, the rect down from the top.
+		float lX = Input.mousePosition.x - (lDial.x + lDial.width / 2);
+		float lY = (Screen.height - Input.mousePosition.y) - (lDial.y + lDial.height / 2);
+		if(Mathf.Abs(lX) > lDial.width / 2 || Mathf.Abs(lY) > lDial.height / 2)
+		{
+			return false;
+		}
+		switch(nKey)
+		{
+			case KeyCode.LeftArrow: return lX < -pDialDead;
+			case KeyCode.RightArrow: return lX > pDialDead;
+			case KeyCode.DownArrow: return lY > pDialDead;
+			default: return lY < -pDialDead;
+		}
+	}
+
 	/// <summary>
 	/// Left and Right turn; Down pulls back to climb or take off; Up dives, or walks on the
 	/// ground. With no key the bird glides forward and slowly sinks.
 	/// </summary>
 	void Steer(float nFrame)
 	{
-		if(Input.GetKey(KeyCode.LeftArrow))
+		if(Held(KeyCode.LeftArrow))
 		{
 			pRot.y -= pTurnSpeed * nFrame;
 		}
-		if(Input.GetKey(KeyCode.RightArrow))
+		if(Held(KeyCode.RightArrow))
 		{
 			pRot.y += pTurnSpeed * nFrame;
 		}
@@ -168,8 +214,8 @@ public class goodyScript : MonoBehaviour
 			gPos.y = pLow;
 		}
 
-		bool lUp = Input.GetKey(KeyCode.UpArrow);
-		pClimbing = Input.GetKey(KeyCode.DownArrow);
+		bool lUp = Held(KeyCode.UpArrow);
+		pClimbing = Held(KeyCode.DownArrow);
 		float lAhead = pFlySpeed;
 		float lRise = -pSinkSpeed;
 		pRot.x = 0;
@@ -449,6 +495,15 @@ public class goodyScript : MonoBehaviour
 		if(GameScript.gMultiPlayer)
 		{
 			GUI.Label(new Rect(Screen.width - 300, 10, 300, 20), "Birds: " + MUBirdScript.ShowMUBirdNames());
+		}
+
+		if(FrontMenuScript.gAndroid)
+		{
+			GUI.DrawTexture(DialRect(), pDial);
+			if(GUI.Button(new Rect(Screen.width - 110, 40, 100, 30), "Chat"))
+			{
+				ToggleChat();
+			}
 		}
 
 		if(pChatting)

@@ -38,6 +38,8 @@ public class Play : IDisposable
 	public void Type(string nText) { foreach (char c in nText) Engine.Type(c); Frames(2); }
 	public void Press(KeyCode nKey) { Engine.Hold(nKey); Frames(1); Engine.Release(nKey); Frames(1); }
 	public void Hold(KeyCode nKey, float nSeconds) { Engine.Hold(nKey); Wait(nSeconds); Engine.Release(nKey); }
+	// A finger held at a screen point (pixels, y up from the bottom), then lifted.
+	public void Touch(float nX, float nY, float nSeconds) { Engine.Touch(nX, nY); Wait(nSeconds); Engine.Lift(); Frames(1); }
 
 	// Single-player: a species and a landscape, then the bird standing still on the ground.
 	public void Start(string nSpecies, string nLand)

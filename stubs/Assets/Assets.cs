@@ -96,6 +96,7 @@ public static class Assets
 			{
 				GameObject lBird = Make(s, At(0, 0, 0), typeof(goodyScript), typeof(Animation), typeof(AudioSource));
 				Get<goodyScript>(lBird).gOuchSound = Clip("ouch");
+				Get<goodyScript>(lBird).pDial = Tex("dial");
 				Child(lBird, "Model", typeof(MeshRenderer));
 				return lBird;
 			});

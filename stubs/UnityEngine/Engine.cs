@@ -20,6 +20,9 @@ namespace UnityEngine
 		static Dictionary<string, Object> gLoaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static string gNextLevel;
 		internal static HashSet<KeyCode> gHeld = new HashSet<KeyCode>(), gWasHeld = new HashSet<KeyCode>();
+		// The first finger, as the mouse calls see it: y counts up from the bottom of the screen.
+		internal static bool gTouching, gWasTouching;
+		internal static Vector3 gTouchAt;
 		static Queue<Event> gEvents = new Queue<Event>();
 		internal static List<string> gDrawing = new List<string>();
 		internal static float gAngle;
@@ -52,7 +55,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			gObjects.Clear(); gDoomed.Clear(); gRoutines.Clear(); gLoaded.Clear(); gEvents.Clear();
-			gHeld.Clear(); gWasHeld.Clear(); Drawn.Clear(); Errors.Clear(); gNextLevel = null;
+			gHeld.Clear(); gWasHeld.Clear(); gTouching = gWasTouching = false; Drawn.Clear(); Errors.Clear(); gNextLevel = null;
 		}
 
 		public static void LoadLevel(string nName) { gNextLevel = nName; }
@@ -135,11 +138,14 @@ namespace UnityEngine
 			foreach (Object lObj in gDoomed.ToList()) Object.DestroyImmediate(lObj);
 			gDoomed.Clear();
 			gWasHeld = new HashSet<KeyCode>(gHeld);
+			gWasTouching = gTouching;
 			if (gNextLevel != null) { string lLevel = gNextLevel; gNextLevel = null; DoLoad(lLevel); }
 		}
 
 		public static void Hold(KeyCode nKey) { gHeld.Add(nKey); }
 		public static void Release(KeyCode nKey) { gHeld.Remove(nKey); }
+		public static void Touch(float nX, float nY) { gTouchAt = new Vector3(nX, nY, 0); gTouching = true; }
+		public static void Lift() { gTouching = false; }
 		public static void Click(string nText) { gEvents.Enqueue(new Event { type = EventType.MouseUp, clicked = nText }); }
 		public static void Type(char nChar) { gEvents.Enqueue(new Event { type = EventType.KeyDown, character = nChar }); }
 	}
@@ -156,6 +162,9 @@ namespace UnityEngine
 	{
 		public static bool GetKey(KeyCode nKey) { return Engine.gHeld.Contains(nKey); }
 		public static bool GetKeyDown(KeyCode nKey) { return Engine.gHeld.Contains(nKey) && !Engine.gWasHeld.Contains(nKey); }
+		public static Vector3 mousePosition { get { return Engine.gTouchAt; } }
+		public static bool GetMouseButton(int nButton) { return nButton == 0 && Engine.gTouching; }
+		public static bool GetMouseButtonDown(int nButton) { return GetMouseButton(nButton) && !Engine.gWasTouching; }
 	}
 
 	public enum RuntimePlatform { LinuxPlayer, WindowsEditor, Android }
