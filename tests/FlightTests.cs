@@ -39,13 +39,13 @@ public class FlightTests
 		{
 			p.Start("Crow", "cityscape");
 			Assert.Contains("<dial>", p.Screen);
-			// The dial's centre is 120 px in from the bottom-right corner; a touch there does nothing.
-			float lX = Screen.width - 120;
-			p.Touch(lX, 120, 0.5f);
+			// The dial's centre is 110 px in from the bottom-right corner; a touch there does nothing.
+			float lX = Screen.width - 110;
+			p.Touch(lX, 110, 0.5f);
 			Assert.Equal(new Vector3(0, 0, 0), goodyScript.gPos);
 			p.Touch(lX, 60, 1);
 			Assert.True(goodyScript.gPos.y > 3.5f);
-			p.Touch(lX + 76, 120, 1);
+			p.Touch(lX + 76, 110, 1);
 			Assert.True(goodyScript.gPos.x > 1);
 			Assert.InRange(goodyScript.gCamRot.y, 80, 100);
 			Assert.Contains("Poo: 20", p.Screen);
