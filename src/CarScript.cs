@@ -31,7 +31,7 @@ public class CarScript : MonoBehaviour
 			pPos = pPos + pMom * sec;
 		}
 
-		GameScript.RepeatPos(pPos);
+		pPos = GameScript.RepeatPos(pPos);
 		transform.position = pPos;
 	
 	}

@@ -87,7 +87,7 @@ public class FledglingScript : MonoBehaviour
    void GlideAway(float nFrame)
    {
 		// The radius grows 0.5 per second while the chick spins 90 degrees per second. After 10
-		// seconds it is 5 out and 5 up, then it is removed and a life is added.
+		// seconds it is 5 out and 5 up, then it is removed and, on its owner's client, a life is added.
 		pRadius += nFrame * 0.5f;
 		pRot += new Vector3(0, 90 * nFrame, 0);
 		pPos = pStartPos - (transform.right * pRadius);
@@ -97,7 +97,7 @@ public class FledglingScript : MonoBehaviour
 		if(pRadius >= 5)
 		{
 			Hide();
-			goodyScript.UpLives();
+			if (pIsMine) goodyScript.UpLives();
 		}
    }
 
@@ -193,6 +193,7 @@ public class FledglingScript : MonoBehaviour
 		Vector3 vPos = MUSScript.StringToVector3("" + nData["px"], "" + nData["py"], "" + nData["pz"]);
 
 		int vSpeNum = GameScript.GetSpeciesNum(vSpeStr);
+		if (vSpeNum < 0) return;
 
 		GameObject vPref = (GameObject)GameScript.gFledgePrefabs[vSpeNum];
 		GameObject vInst = Instantiate(vPref, vPos, Quaternion.identity) as GameObject;

@@ -52,8 +52,9 @@ void Start()
 }
 void Update()
 {
-    // On Android the Escape key is the hardware back button.
-    if (Input.GetKey(KeyCode.Escape) && gAndroid)
+    // On Android the Escape key is the hardware back button. It quits from the title; OnGUI takes
+    // it back one screen elsewhere.
+    if (Input.GetKey(KeyCode.Escape) && gAndroid && GameScript.gState == "Splash")
     {
         Application.Quit();
     }

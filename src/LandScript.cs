@@ -127,8 +127,8 @@ public class LandScript : MonoBehaviour
             pColours = new Color[pWidthSegs, pHeightSegs];
                         
             // I want the center to be 0,0,0
-            float lUseOffX = - ((lXDist * pWidthSegs) / 2);
-            float lUseOffZ = - ((lZDist * pHeightSegs) / 2);
+            float lUseOffX = - ((lXDist * (pWidthSegs - 1)) / 2);
+            float lUseOffZ = - ((lZDist * (pHeightSegs - 1)) / 2);
             for (int lSegZ = 0; lSegZ < pHeightSegs; lSegZ++)
             {
                 for (int lSegX = 0; lSegX < pWidthSegs; lSegX++)

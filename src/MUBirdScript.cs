@@ -82,7 +82,7 @@ public class MUBirdScript : MonoBehaviour {
 				Flap ();
 			}
 		}
-		else if(  (new Vector3(lDiffPos.x, lDiffPos.y, 0)).magnitude > 10)
+		else if(  (new Vector3(lDiffPos.x, 0, lDiffPos.z)).magnitude > 10)
 		{
 			if(DoBones("flapsoft", nFrame))
 			{

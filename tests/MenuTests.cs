@@ -37,6 +37,7 @@ public class MenuTests
 			p.Press(KeyCode.Escape);
 			p.Frames(2);
 			Assert.Contains("[Quit]", p.Screen);
+			Assert.DoesNotContain("quit", p.Host);
 			p.Click("Quit");
 			Assert.Contains("quit", p.Host);
 		}

@@ -154,6 +154,14 @@ public class MultiplayerTests
 				Assert.Equal(new Vector3(9, 0, 9), twigScript.gThis.transform.position);
 				Assert.Contains("Ann took the twig", p.Screen);
 				Assert.Equal(1, Engine.Objects.Count(o => o.name == "PooSplat") + Play.Find<PooScript>().Count);
+				// Ann's chick leaves her: it glides off for 10 s, and the life it earns is hers, not ours.
+				Assert.Contains("Lives: 3", p.Screen);
+				lOther.Peer.OpRaiseEvent(28, new Hashtable { { "action", "new" }, { "chickid", 1 }, { "species", "Robin" }, { "px", "2" }, { "py", "0" }, { "pz", "2" } }, false);
+				lOther.Service(p, 10);
+				lOther.Peer.OpRaiseEvent(28, new Hashtable { { "action", "bye" }, { "chickid", 1 }, { "species", "Robin" }, { "px", "2" }, { "py", "0" }, { "pz", "2" } }, false);
+				for (int i = 0; i < 12; i++) { lOther.Peer.OpRaiseEvent(19, Where("Ann"), false); lOther.Service(p, 30); }
+				Assert.Null(FledglingScript.Find(1));
+				Assert.Contains("Lives: 3", p.Screen);
 				lOther.Peer.OpRaiseEvent(18, new Hashtable(), false);
 				lOther.Service(p, 20);
 				Assert.Null(MUBirdScript.Find(1));
