@@ -158,7 +158,7 @@ public class MultiplayerTests
 				Assert.Contains("Lives: 3", p.Screen);
 				lOther.Peer.OpRaiseEvent(28, new Hashtable { { "action", "new" }, { "chickid", 1 }, { "species", "Robin" }, { "px", "2" }, { "py", "0" }, { "pz", "2" } }, false);
 				lOther.Service(p, 10);
-				lOther.Peer.OpRaiseEvent(28, new Hashtable { { "action", "bye" }, { "chickid", 1 }, { "species", "Robin" }, { "px", "2" }, { "py", "0" }, { "pz", "2" } }, false);
+				lOther.Peer.OpRaiseEvent(28, new Hashtable { { "action", "bye" }, { "chickid", 1 } }, false);
 				for (int i = 0; i < 12; i++) { lOther.Peer.OpRaiseEvent(19, Where("Ann"), false); lOther.Service(p, 30); }
 				Assert.Null(FledglingScript.Find(1));
 				Assert.Contains("Lives: 3", p.Screen);
