@@ -273,7 +273,7 @@ public class MUSScript : MonoBehaviour, IPhotonPeerListener
 
 		if (otherBird == null)
 		{
-			if (thecode == 19) //interrogate
+			if (thecode == WHERE) //interrogate
 			{
 				MUBirdScript.NewMUBird( vParams);
 				MUSScript.SubmitAboutMe();
@@ -545,13 +545,13 @@ public class MUSScript : MonoBehaviour, IPhotonPeerListener
 	{
 		foreach (object key in neutronEvent.Keys)
 		{
-			string typy = string.Empty+key;
-			int numy = Convert.ToInt32(neutronEvent[key]);
+			string vRoomID = string.Empty+key;
+			int vCount = Convert.ToInt32(neutronEvent[key]);
 			for (int i = 0; i < pRoomIDs.Length; i++)
 			{
-				if (pRoomIDs[i] == (string.Empty+typy))
+				if (pRoomIDs[i] == vRoomID)
 				{
-					pRoomCounts[i] = numy;
+					pRoomCounts[i] = vCount;
 				}
 			}
 		}
@@ -566,15 +566,15 @@ public class MUSScript : MonoBehaviour, IPhotonPeerListener
 		int pRoomByNum = 1;
 		for (int i =0; i < pRoomIDs.Length; i++)
 		{
-			int mmm = GameScript.gLandScapes.Length;
+			int vLandCount = GameScript.gLandScapes.Length;
 
-			int nnn = i % mmm;
+			int vLandNum = i % vLandCount;
 			
-			String wpd = GameScript.gLandScapes[nnn];
+			String vLandScape = GameScript.gLandScapes[vLandNum];
 			
-			pRoomIDs[i] = string.Empty+wpd+pRoomByNum;
+			pRoomIDs[i] = string.Empty+vLandScape+pRoomByNum;
 			pRoomCounts[i] = 0;
-			if (nnn == mmm-1)
+			if (vLandNum == vLandCount-1)
 			{
 				pRoomByNum++;
 			}
@@ -584,19 +584,16 @@ public class MUSScript : MonoBehaviour, IPhotonPeerListener
 	public static void JoinRoom(int nRoomNum)
 	{
 		pRoomNum = nRoomNum;
-		string asa = pRoomIDs[pRoomNum];
+		string vRoomID = pRoomIDs[pRoomNum];
 
 		for(int i =0; i < GameScript.gLandScapes.Length; i++)
 		{
-			if ( FrontMenuScript.ContainsString(asa, GameScript.gLandScapes[i]))
+			if ( FrontMenuScript.ContainsString(vRoomID, GameScript.gLandScapes[i]))
 			{
 				GameScript.gLandScape = GameScript.gLandScapes[i];
 			}
 		}
 
-		Hashtable evData = new Hashtable();
-		evData.Add((byte)(0x04), asa);
-		evData.Add((byte)(0x05), LobbyForGame);
 		Peer.OpJoinFromLobby(pRoomIDs[pRoomNum], LobbyForGame, null, false);
 		MUSScript.STATE_CURRENT = "joining";
 	}
@@ -714,8 +711,7 @@ public class MUSScript : MonoBehaviour, IPhotonPeerListener
 
 	public static long GetServerTime()
 	{
-		long nServerTime = Peer.ServerTimeInMilliSeconds;
-		gOldServerTime = nServerTime;
+		gOldServerTime = Peer.ServerTimeInMilliSeconds;
 		return gOldServerTime;
 	}
 }
