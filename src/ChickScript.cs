@@ -81,17 +81,15 @@ public class ChickScript : MonoBehaviour
 	}
 	private void FaceMum(float nFrame)
 	{
-		float frame = Time.deltaTime;
-
 		pPos = GameScript.RepeatPos(pPos);
 		transform.position = pPos;
 
 		//get turn to face
-		Vector3 vel = pMum.transform.position - pPos;
+		Vector3 toMum = pMum.transform.position - pPos;
 		// Atan2(x, z) gives a yaw with +z as forward.
-		pFaceAng = new Vector3(0,Mathf.Atan2(vel.x, vel.z) * Mathf.Rad2Deg, 0);
+		pFaceAng = new Vector3(0,Mathf.Atan2(toMum.x, toMum.z) * Mathf.Rad2Deg, 0);
 		//turn to face
-		pRot = pRot + (pFaceAng - pRot) * frame;
+		pRot = pRot + (pFaceAng - pRot) * nFrame;
 
 		// Each frame closes the gap by deltaTime's share of it. A 90 degree gap at 0.02 s turns
 		// 1.8 degrees.
@@ -222,14 +220,13 @@ public class ChickScript : MonoBehaviour
 	{
 		if(pIsMine)
 		{
-			pMum = (GameObject)goodyScript.gThis.gameObject;
+			pMum = goodyScript.gThis.gameObject;
 			return true;
 		}
 		MUBirdScript bs = MUBirdScript.Find(pID);
 		if(bs != null)
 		{	
-			GameObject mum = (GameObject)bs.gameObject;
-			pMum = mum;
+			pMum = bs.gameObject;
 			return true;
 		}
 		return false;
@@ -274,20 +271,20 @@ public class ChickScript : MonoBehaviour
 
 	public void NewData(Hashtable nData)
 	{
-		int	mum = (int)nData["birdid"];
+		int	senderID = (int)nData["birdid"];
 		// Remote updates overwrite age with the sender's value.
 		pAge = (int)nData["age"];
 		string act = (string)nData["action"];
 
-		MUBirdScript mber = MUBirdScript.Find(mum);
+		MUBirdScript sender = MUBirdScript.Find(senderID);
 		switch(act)
 		{
 			case "fed":
 				Eat(false);
-				mber.StartPecking(0.5f);
+				sender.StartPecking(0.5f);
 				if(pIsMine)
 				{
-					goodyScript.Feedback(mber.pName + " kindly fed your chick." );
+					goodyScript.Feedback(sender.pName + " kindly fed your chick." );
 				}
 
 				break;
@@ -325,9 +322,9 @@ public class ChickScript : MonoBehaviour
 		// Reads the px, py and pz keys that VecToHash writes with the "p" prefix.
 		Vector3 at = MUSScript.StringToVector3("" + nData["px"],"" + nData["py"], "" + nData["pz"] );
 		GameObject clone = Instantiate(gChickPrefab, at, Quaternion.identity) as GameObject;
-		ChickScript egg = clone.GetComponent("ChickScript") as ChickScript;
-		egg.Setup(nData);
-		return egg;
+		ChickScript chick = clone.GetComponent("ChickScript") as ChickScript;
+		chick.Setup(nData);
+		return chick;
 	}
 
 	/// <summary>
@@ -337,13 +334,13 @@ public class ChickScript : MonoBehaviour
 	{
 		for(int n = 0; n < gChicks.Count; n ++)
 		{
-			ChickScript egg = (ChickScript)gChicks[n];
+			ChickScript chick = (ChickScript)gChicks[n];
 
-			if(egg != null)
+			if(chick != null)
 			{
-				if((nWhere - egg.pPos).magnitude < vDist)
+				if((nWhere - chick.pPos).magnitude < vDist)
 				{
-					egg.Die();
+					chick.Die();
 					// Die removes the chick from gChicks, so returning here avoids walking a
 					// changed list.
 					return true;
@@ -439,10 +436,10 @@ public class ChickScript : MonoBehaviour
 	}
 	public static void Kill(int nID)
 	{
-		ChickScript eg = Find(nID);
-		if(eg != null)
+		ChickScript chick = Find(nID);
+		if(chick != null)
 		{
-			eg.Die();
+			chick.Die();
 		}
 	}
 

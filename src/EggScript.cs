@@ -85,11 +85,11 @@ public class EggScript : MonoBehaviour
 
 	public void NewData(Hashtable nData)
 	{
-		int	mum = (int)nData["birdid"];
+		int	senderID = (int)nData["birdid"];
 
 		string act = (string)nData["action"];
 
-		MUBirdScript mber = MUBirdScript.Find(mum);
+		MUBirdScript sender = MUBirdScript.Find(senderID);
 		switch(act)
 		{
 			case "warming":
@@ -97,7 +97,7 @@ public class EggScript : MonoBehaviour
 
 				if(pIsMine)
 				{
-					goodyScript.Feedback(mber.pName + " kindly warmed your egg." );
+					goodyScript.Feedback(sender.pName + " kindly warmed your egg." );
 				}
 				
 				break;
@@ -161,10 +161,10 @@ public class EggScript : MonoBehaviour
 		if(pWarm)
 		{
 			// The wobble grows with age. Age 3 of 6 steps swings up to 1.5 degrees.
-			float dist = (((float)pAge/(float)pIncSteps) * 3f);
-			float my1 = (Mathf.Sin(pIncSoFar * 19) * dist);
-			float my2 = (Mathf.Sin(pIncSoFar * 13) * dist);
-			transform.rotation = Quaternion.Euler(new Vector3( my1, 0, my2));
+			float swing = (((float)pAge/pIncSteps) * 3f);
+			float wobbleX = (Mathf.Sin(pIncSoFar * 19) * swing);
+			float wobbleZ = (Mathf.Sin(pIncSoFar * 13) * swing);
+			transform.rotation = Quaternion.Euler(new Vector3( wobbleX, 0, wobbleZ));
 		}
 
 		// Owner only. Every pIncLengths seconds, age goes up by one. An egg warmed during the
@@ -360,10 +360,10 @@ public class EggScript : MonoBehaviour
 
 	public static void Kill(int nID)
 	{
-		EggScript eg = Find(nID);
-		if(eg != null)
+		EggScript egg = Find(nID);
+		if(egg != null)
 		{
-			eg.Die();
+			egg.Die();
 		}
 	}
 }
