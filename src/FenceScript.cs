@@ -91,9 +91,9 @@ public class FenceScript : MonoBehaviour
       
       for(int i = 0; i < newTangents.Length; i++)
       {
-         Vector3 vertAfter = (i > 0) ? verts[i - 1]: verts[i];
-         Vector3 vertBefore = (i < newTangents.Length-1) ? verts[i + 1] : verts[i];
-         Vector3 tanDir = (vertAfter - vertBefore).normalized;
+         Vector3 vertBefore = (i > 0) ? verts[i - 1]: verts[i];
+         Vector3 vertAfter = (i < newTangents.Length-1) ? verts[i + 1] : verts[i];
+         Vector3 tanDir = (vertBefore - vertAfter).normalized;
          newTangents[i] = new Vector4(tanDir.x, tanDir.y, tanDir.z, 1.0f);
       }
 

@@ -76,8 +76,7 @@ public class FledglingScript : MonoBehaviour
 
       if (vMum != null)
       {
-         GameObject vObj = vMum.gameObject;
-         pMum = vObj;
+         pMum = vMum.gameObject;
          return true;
 			}
 
@@ -124,11 +123,11 @@ public class FledglingScript : MonoBehaviour
    {
       for(int i = 0; i < gFledglings.Count; i++)
       {
-         FledglingScript vBug = (FledglingScript)gFledglings[i];
+         FledglingScript vFledge = (FledglingScript)gFledglings[i];
 
-         if(vBug != null && vBug.pID == nID)
+         if(vFledge != null && vFledge.pID == nID)
          {
-            return vBug;
+            return vFledge;
          }
       }
 

@@ -6,7 +6,7 @@ public class GameOverScript : MonoBehaviour
     public Texture gTextBack;
     public Texture gMelvatro;
     public Texture gTitle;
-    private string vButChosen;
+    private string pButChosen;
     private string pInputText;
     private string[] pChoices;
     private string pName;
@@ -30,7 +30,7 @@ public class GameOverScript : MonoBehaviour
     {
     }
     /// <summary>
-    /// As on the title screen, a click stored in vButChosen is handled on the next OnGUI pass.
+    /// As on the title screen, a click stored in pButChosen is handled on the next OnGUI pass.
     /// </summary>
     void OnGUI()
     {
@@ -62,15 +62,15 @@ public class GameOverScript : MonoBehaviour
 
                     pChoices = new string[] { "Re-play", "Submit", "More games" };
 
-                    if (vButChosen == "Re-play") 
+                    if (pButChosen == "Re-play") 
                     {
                         Application.LoadLevel("Titles");
                     }
-                    if (vButChosen == "Submit") 
+                    if (pButChosen == "Submit") 
                     {
                         GameScript.gState = "Submit"; 
                     }   
-                    if (vButChosen == "More games")
+                    if (pButChosen == "More games")
                     {
                         if (FrontMenuScript.gAndroid)
                         {
@@ -95,12 +95,12 @@ public class GameOverScript : MonoBehaviour
                                       
                     pChoices = new string[] { "Go", "Back" };
                     // An empty nickname is never submitted.
-                    if (vButChosen == "Go" && pName != string.Empty) 
+                    if (pButChosen == "Go" && pName != string.Empty) 
                     { 
                         PlayerPrefs.SetString("FlyLikeABirdName", pName);
                         SubmitScores();
                     }
-                    if (vButChosen == "Back")
+                    if (pButChosen == "Back")
                     {
                         GameScript.gState = "Game Over";
                     }
@@ -111,8 +111,7 @@ public class GameOverScript : MonoBehaviour
                     // every pass, then opens the hall-of-fame page once the request has finished.
                     if (pDownload.isDone) 
                     {
-                        string tURL = string.Empty;
-                        tURL = "http://www." + "melvatro" + ".com";
+                        string tURL = "http://www." + "melvatro" + ".com";
                         tURL += "/gameheroes.php?game=flylikeabird3";
                         
                         Application.OpenURL(tURL);
@@ -126,14 +125,14 @@ public class GameOverScript : MonoBehaviour
         GUI.Label(new Rect(tBanner, tChoiceTop - (tY), tChoiceWidth, Screen.height), tMessage);
 
         // The reset comes before the buttons are drawn, so each click is handled once.
-        vButChosen = "Null";
+        pButChosen = "Null";
         for (int tI = 0; tI < pChoices.Length; tI++)
         {
             Rect tButRect = new Rect(tBanner, tChoiceTop + tI * tTextY, tChoiceWidth, tTextY);
 
             if (GUI.Button(tButRect, pChoices[tI]))
             {
-                vButChosen = pChoices[tI];
+                pButChosen = pChoices[tI];
             }
         }
 

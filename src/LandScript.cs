@@ -163,7 +163,7 @@ public class LandScript : MonoBehaviour
                 
                 // UVs run from 0 to 1 across the patch, are scaled by the shared gUVRatio, then
                 // shifted by pSegRef so neighbouring patches continue the texture.
-                Vector2 lBase = new Vector2(((float)lW) / ((float)pWidthSegs -1f), ((float)lH) / ((float)pHeightSegs -1f));
+                Vector2 lBase = new Vector2(((float)lW) / (pWidthSegs -1f), ((float)lH) / (pHeightSegs -1f));
                 Vector2 lBase2 = new Vector2(lBase.x * lUVRatio.x , lBase.y * lUVRatio.y);
                   
                 lVertUVs[lId] = new Vector2(lBase2.x + lFullOff.x, lBase2.y + lFullOff.y);

@@ -48,13 +48,12 @@ public class MUBirdScript : MonoBehaviour {
 		
 		Vector3 lDiffPos = pTarPos - pPos;
 		Vector3 lDiffRot = pTarRot - pRot;
-		float lFrame = nFrame;   
 		// Steps toward the target three times per frame using the same difference, so each frame
 		// covers three times the frame-scaled gap.
 		for(int zx = 0; zx < 3; zx++)
 		{
-			pPos += lDiffPos * lFrame;
-			pRot += lDiffRot * lFrame;
+			pPos += lDiffPos * nFrame;
+			pRot += lDiffRot * nFrame;
 		}
 		if(pMUSTime < -2)
 		{
@@ -187,7 +186,7 @@ public class MUBirdScript : MonoBehaviour {
 		if(lOutV.magnitude < 1)
 		{
 			Vector3 lPos = transform.position + new Vector3(0, 0.15f, 0);
-			Vector2 lScreenPos = (Vector2)(pCam.WorldToScreenPoint(lPos));
+			Vector2 lScreenPos = pCam.WorldToScreenPoint(lPos);
 			
 			GUI.Label(new Rect(lScreenPos.x, Screen.height - lScreenPos.y, 100, 20), pName);
 		}

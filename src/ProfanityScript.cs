@@ -46,19 +46,19 @@ public class ProfanityScript : MonoBehaviour
 		}
 		for(int i=0; i<=pBadWords.Count-1; i++)
 		{
-			string vFeathers = (string)pBadWords[i];
-			if(vText.IndexOf(vFeathers) >= 0)
+			string vBadWord = (string)pBadWords[i];
+			if(vText.IndexOf(vBadWord) >= 0)
 			{
-				int vFLoc = vText.IndexOf(vFeathers);
-				vText = vText.Remove(vFLoc, vFeathers.Length);
+				int vWordLoc = vText.IndexOf(vBadWord);
+				vText = vText.Remove(vWordLoc, vBadWord.Length);
 
 				string vStars = "";
-				for(int s=0; s<=vFeathers.Length-1; s++)
+				for(int s=0; s<=vBadWord.Length-1; s++)
 				{
 					vStars+= "*";
 				}
 
-				vText = vText.Insert(vFLoc, vStars);
+				vText = vText.Insert(vWordLoc, vStars);
 			}
 		}
 		return vText;	

@@ -66,10 +66,10 @@ public class SnowFlakeScript : MonoBehaviour
 				// A flake beyond range respawns on the sphere of radius pMaxDist around the bird.
 				if(vDir.magnitude > pMaxDist)
 				{
-					Vector3 vex = new Vector3(Random.Range(-10f, 10f), Random.Range(-10f, 10f), Random.Range(-10f, 10f));
-					vex.Normalize();
-					vex*= pMaxDist;
-					vLocn = goodyScript.gThis.transform.position + vex;
+					Vector3 vOffset = new Vector3(Random.Range(-10f, 10f), Random.Range(-10f, 10f), Random.Range(-10f, 10f));
+					vOffset.Normalize();
+					vOffset*= pMaxDist;
+					vLocn = goodyScript.gThis.transform.position + vOffset;
 				}
 				// Alpha runs from 0.5 at the bird to 0 at pMaxDist, e.g. half the range gives
 				// 0.25.

@@ -26,17 +26,17 @@ public class TreeScript : MonoBehaviour
     {
         if(goodyScript.gThis != null)
         {
-        	bool vA = false;
+        	bool vActive = false;
         	if((goodyScript.gPos - transform.position).magnitude < 70.0f)
         	{
-        		vA = true;
+        		vActive = true;
         	}
         	
         	// Toggles the renderer only when visibility changes.
-        	if(pActive != vA)
+        	if(pActive != vActive)
         	{
-				pMeshRenderer.enabled = vA;
-        		pActive = vA;
+				pMeshRenderer.enabled = vActive;
+        		pActive = vActive;
         	}
         }
     }

@@ -253,7 +253,7 @@ public class folkScript : MonoBehaviour
     {
     	string vType = (string)nData["type"];
 		Vector3 vLocn = MUSScript.StringToVector3(""+nData["px"], ""+nData["py"], ""+nData["pz"]);
-		Vector3 vNow = MUSScript.StringToVector3(""+nData["dirnx"], ""+nData["dirny"], ""+nData["dirnz"]);
+		Vector3 vDirn = MUSScript.StringToVector3(""+nData["dirnx"], ""+nData["dirny"], ""+nData["dirnz"]);
 		int vMom = (int)nData["mom"];
 
     	GameObject vF = null;
@@ -288,7 +288,7 @@ public class folkScript : MonoBehaviour
     	else
     	{
     		vS.pPos = vLocn;
-    		vS.pDirn = vNow;
+    		vS.pDirn = vDirn;
     		vS.pMom = vMom;
     	}
     	
