@@ -86,7 +86,8 @@ public class FledglingScript : MonoBehaviour
    void GlideAway(float nFrame)
    {
 		// The radius grows 0.5 per second while the chick spins 90 degrees per second. After 10
-		// seconds it is 5 out and 5 up, then it is removed and, on its owner's client, a life is added.
+		// seconds it is 5 out and 5 up, then it is removed and, on its owner's client, a life is
+		// added.
 		pRadius += nFrame * 0.5f;
 		pRot += new Vector3(0, 90 * nFrame, 0);
 		pPos = pStartPos - (transform.right * pRadius);

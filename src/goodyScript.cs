@@ -19,7 +19,8 @@ public class goodyScript : MonoBehaviour
 	public static bool gWithChick;
 
 	public AudioClip gOuchSound;
-	// On Android: the dial drawn at the bottom-right corner, its size and the dead zone round its centre.
+	// On Android: the dial drawn at the bottom-right corner, its size and the dead zone round its
+	// centre.
 	public Texture pDial;
 	public float pDialSize = 200f;
 	public float pDialDead = 20f;
