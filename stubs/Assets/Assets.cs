@@ -41,6 +41,7 @@ public static class Assets
 		});
 		Engine.Scene("titles", () =>
 		{
+			Make("Main Camera", At(0, 0, -10), typeof(Camera));
 			FrontMenuScript lMenu = Get<FrontMenuScript>(Make("Menu", At(0, 0, 0), typeof(FrontMenuScript)));
 			lMenu.gGUISkin = new GUISkin();
 			lMenu.gCover = Tex("cover"); lMenu.gTextBack = Tex("textback"); lMenu.gMelvatro = Tex("logo");
